@@ -195,11 +195,11 @@ namespace ICClasses
 		{
 			//return the path of the current executable
 			string strAppPath = Application.ExecutablePath;
-			// ExecutablePath ends in the file name, so the name is cut after the last backslash:
+			// ExecutablePath ends in the file name, so the name is cut after the last separator:
 			// "C:\App\cap.exe" gives "C:\App\".
 			if(strAppPath[strAppPath.Length-1] != '\\')
 			{
-				strAppPath = strAppPath.Remove(strAppPath.LastIndexOf("\\")+1);
+				strAppPath = strAppPath.Remove(strAppPath.LastIndexOfAny(new char[] { '\\', '/' })+1);
 			}
 			return strAppPath;
 		}

@@ -5,8 +5,6 @@ using System.Reflection;
 using log4net;
 using Bytescout.BarCodeReader;
 
-using IDCommon;
-using IDData;
 
 namespace ICClasses
 {

@@ -6,8 +6,6 @@ using System.Reflection;
 using log4net;
 using Bytescout.BarCodeReader;
 
-using IDCommon;
-using IDData;
 
 namespace ICClasses
 {

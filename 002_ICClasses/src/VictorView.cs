@@ -6,7 +6,8 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using log4net;
-using viclib.vicwin;
+using viclib;
+using static viclib.vicwin;
 
 #endregion
 

@@ -3,12 +3,7 @@ using System.Data;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Collections;
-using Cpp.WIASCAN;
-using ICSearch;
-using ICSearchDB;
 using ICControls;
-using ICSearchConfObj;
-using ICScanConfObj;
 using log4net;
 using log4net.Config;
 
@@ -51,7 +46,7 @@ namespace ICClasses
 
 
         }
-        public void SetImageViewer(icImageViewer icViewer)
+        public virtual void SetImageViewer(icImageViewer icViewer)
         {
             _mImageViewer = icViewer;
         }

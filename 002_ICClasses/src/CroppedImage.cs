@@ -2,12 +2,18 @@ using System;
 using System.Windows.Forms;
 using log4net;
 
-namespace DocScan
+namespace ICClasses
 {
     public class CroppedImage : Form
     {
         public string _strImageFile = "";
         public string _strFormat = "";
+        public bool _bSave = false;
+        public bool _bPrint = false;
+        /// <summary>
+        /// Shown and editable only when the caller sets it.
+        /// </summary>
+        public string _strZoneName = "";
 
         public CroppedImage()
         {
@@ -22,10 +28,19 @@ namespace DocScan
 
         private void AddToBatch_Click(object sender, EventArgs e)
         {
+            _bSave = true;
+            _strZoneName = ZoneName.Text;
+        }
+
+        private void PrintImage_Click(object sender, EventArgs e)
+        {
+            _bPrint = true;
         }
 
         private void CroppedImage_Load(object sender, EventArgs e)
         {
+            ZoneName.Text = _strZoneName;
+            ZoneName.Visible = _strZoneName.Length > 0;
             if (_strImageFile.Length <= 0)
             {
                 return;
@@ -45,6 +60,8 @@ namespace DocScan
         private Button AddToBatch;
         private Button SaveToFile;
         private Button Cancel;
+        private Button PrintImage;
+        private TextBox ZoneName;
         private int _pbHeight;
         private int _pbWidth;
         #region Windows Form Designer generated code
@@ -71,6 +88,8 @@ namespace DocScan
             this.AddToBatch = new System.Windows.Forms.Button();
             this.SaveToFile = new System.Windows.Forms.Button();
             this.Cancel = new System.Windows.Forms.Button();
+            this.PrintImage = new System.Windows.Forms.Button();
+            this.ZoneName = new System.Windows.Forms.TextBox();
             ((System.ComponentModel.ISupportInitialize)(this.ImagePB)).BeginInit();
             this.SuspendLayout();
             // 
@@ -116,11 +135,31 @@ namespace DocScan
             this.Cancel.Text = "Cancel";
             this.Cancel.UseVisualStyleBackColor = true;
             // 
+            // PrintImage
+            // 
+            this.PrintImage.DialogResult = System.Windows.Forms.DialogResult.Yes;
+            this.PrintImage.Location = new System.Drawing.Point(49, 492);
+            this.PrintImage.Name = "PrintImage";
+            this.PrintImage.Size = new System.Drawing.Size(91, 23);
+            this.PrintImage.TabIndex = 4;
+            this.PrintImage.Text = "Print";
+            this.PrintImage.UseVisualStyleBackColor = true;
+            this.PrintImage.Click += new System.EventHandler(this.PrintImage_Click);
+            // 
+            // ZoneName
+            // 
+            this.ZoneName.Location = new System.Drawing.Point(505, 494);
+            this.ZoneName.Name = "ZoneName";
+            this.ZoneName.Size = new System.Drawing.Size(124, 20);
+            this.ZoneName.TabIndex = 5;
+            // 
             // CroppedImage
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(645, 532);
+            this.Controls.Add(this.ZoneName);
+            this.Controls.Add(this.PrintImage);
             this.Controls.Add(this.Cancel);
             this.Controls.Add(this.SaveToFile);
             this.Controls.Add(this.AddToBatch);
