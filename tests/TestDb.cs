@@ -53,6 +53,15 @@ namespace Tests
             }
         }
 
+        /// <summary>A batch type with one required string batch property and its index table.</summary>
+        public static int BatchType(string name, out int propertyId)
+        {
+            int type = Exec("INSERT INTO ObjectTypes (Name, Type) VALUES ('" + name + "', 'B')");
+            propertyId = Exec("INSERT INTO Properties (ObjectTypeId, Name, PropertyDesc, PropertyType, IsRequired, IsBatchProperty) VALUES (" + type + ", 'Ref', 'Reference', 'STRING', 1, 1)");
+            Exec("CREATE TABLE BATCHTABLE_" + type + " (BatchID INT PRIMARY KEY, COLUMN_" + propertyId + " NVARCHAR(50))");
+            return type;
+        }
+
         public static object Scalar(string sql)
         {
             using (OdbcConnection connection = new OdbcConnection(ConnectionString))

@@ -25,6 +25,7 @@ namespace DocScan
 
         private void NewBatch_Load(object sender, EventArgs e)
         {
+            _currentBI = null;
             // Proposed name is prefix plus highest number plus one, e.g. prefix "Batch " and
             // maximum 41 give "Batch 42".
             int iNextDefaultBatch = dbManager.GetMaxBatchNumber();
@@ -63,8 +64,6 @@ namespace DocScan
             {
                 BatchType.SelectedIndex = 0;
             }
-            
-            _currentBI = null;
         }
         
         /// <summary>
