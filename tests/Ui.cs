@@ -19,15 +19,22 @@ namespace Tests
         {
             Queue<Action<Form>> queue = new Queue<Action<Form>>(answers);
             HashSet<Form> seen = new HashSet<Form>();
+            int unexpected = 0;
             Timer timer = new Timer();
             timer.Interval = 50;
             timer.Tick += delegate
             {
                 foreach (Form form in Application.OpenForms)
                 {
-                    if (!form.Modal || !form.Visible || seen.Contains(form) || queue.Count == 0)
+                    if (!form.Modal || !form.Visible || seen.Contains(form))
                         continue;
                     seen.Add(form);
+                    if (queue.Count == 0)
+                    {
+                        unexpected++;
+                        form.DialogResult = DialogResult.Cancel;
+                        break;
+                    }
                     FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     if (text != null)
                         Messages.Add((string)text.GetValue(form));
@@ -38,13 +45,45 @@ namespace Tests
             timer.Start();
             try { action(); }
             finally { timer.Stop(); timer.Dispose(); }
-            if (queue.Count > 0)
-                throw new InvalidOperationException(queue.Count + " expected windows did not open");
+            if (queue.Count > 0 || unexpected > 0)
+                throw new InvalidOperationException(queue.Count + " expected windows did not open, " + unexpected + " others did");
         }
 
         public static Action<Form> Reply(DialogResult result)
         {
             return form => form.DialogResult = result;
+        }
+
+        public static Action<Form> Click(string button)
+        {
+            return form => Find<Button>(form, button).PerformClick();
+        }
+
+        /// <summary>Types a path into a file dialog and presses its Open or Save button.</summary>
+        public static Action<Form> ChooseFile(string path)
+        {
+            return form =>
+            {
+                foreach (Control control in All(form))
+                    if (control is ComboBox && control.Visible && ((ComboBox)control).DropDownStyle == ComboBoxStyle.DropDown)
+                        control.Text = path;
+                foreach (Control control in All(form))
+                    if (control is Button && (control.Text.Replace("&", "") == "Save" || control.Text.Replace("&", "") == "Open"))
+                    {
+                        ((Button)control).PerformClick();
+                        return;
+                    }
+            };
+        }
+
+        private static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                yield return control;
+                foreach (Control child in All(control))
+                    yield return child;
+            }
         }
 
         /// <summary>A main window loaded as at start, for the user type given.</summary>

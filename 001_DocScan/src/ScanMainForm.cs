@@ -68,6 +68,7 @@ namespace DocScan {
     private System.Windows.Forms.ToolStripButton Help;
     private System.Windows.Forms.ToolStripButton Exit;
     private System.Windows.Forms.Button CutImage;
+    private System.Windows.Forms.Button Deskew;
     private System.Windows.Forms.ToolTip ICTooltip;
     private NumericTextBox BrightnessBox;
     private NumericTextBox ContrastBox;
@@ -209,6 +210,7 @@ namespace DocScan {
       this.PrevPage = new System.Windows.Forms.Button();
       this.FullSize = new System.Windows.Forms.Button();
       this.FitImage = new System.Windows.Forms.Button();
+      this.Deskew = new System.Windows.Forms.Button();
       this.CutImage = new System.Windows.Forms.Button();
       this.FitHeight = new System.Windows.Forms.Button();
       this.FitWidth = new System.Windows.Forms.Button();
@@ -568,6 +570,7 @@ namespace DocScan {
       this.controlspanel.Controls.Add( this.FullSize );
       this.controlspanel.Controls.Add( this.FitImage );
       this.controlspanel.Controls.Add( this.CutImage );
+      this.controlspanel.Controls.Add( this.Deskew );
       this.controlspanel.Controls.Add( this.FitHeight );
       this.controlspanel.Controls.Add( this.FitWidth );
       this.controlspanel.Controls.Add( this.ZoomSlider );
@@ -646,6 +649,17 @@ namespace DocScan {
       this.ICTooltip.SetToolTip( this.CutImage, "Crop image" );
       this.CutImage.UseVisualStyleBackColor = true;
       this.CutImage.Click += new System.EventHandler( this.CutImage_Click );
+      // 
+      // Deskew
+      // 
+      this.Deskew.Image = ( (System.Drawing.Image) ( a.GetObject( "Deskew.Image" ) ) );
+      this.Deskew.Location = new System.Drawing.Point( 4, 670 );
+      this.Deskew.Name = "Deskew";
+      this.Deskew.Size = new System.Drawing.Size( 48, 48 );
+      this.Deskew.TabIndex = 35;
+      this.ICTooltip.SetToolTip( this.Deskew, "Deskew" );
+      this.Deskew.UseVisualStyleBackColor = true;
+      this.Deskew.Click += new System.EventHandler( this.Deskew_Click );
       // 
       // FitHeight
       // 
@@ -1172,6 +1186,7 @@ namespace DocScan {
       this.DocTreeView.TabIndex = 104;
       this.DocTreeView.DragDrop += new System.Windows.Forms.DragEventHandler( this.DocTreeView_DragDrop );
       this.DocTreeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler( this.DocTreeView_AfterSelect );
+      this.DocTreeView.Leave += new System.EventHandler( this.DocTreeView_Leave );
       this.DocTreeView.DragEnter += new System.Windows.Forms.DragEventHandler( this.DocTreeView_DragEnter );
       this.DocTreeView.ItemDrag += new System.Windows.Forms.ItemDragEventHandler( this.DocTreeView_ItemDrag );
       this.DocTreeView.DragOver += new System.Windows.Forms.DragEventHandler( this.DocTreeView_DragOver );
