@@ -38,7 +38,7 @@ namespace Tests
                     FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     if (text != null)
                         Messages.Add((string)text.GetValue(form));
-                    queue.Dequeue()(form);
+                    form.BeginInvoke(queue.Dequeue(), form);
                     break;
                 }
             };
