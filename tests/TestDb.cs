@@ -38,6 +38,13 @@ namespace Tests
                 typeof(icIndexer).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             typeof(icIndexer).GetField("_mZoneList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new icZoneList());
             typeof(icIndexer).GetField("_mLookupList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new icLookupList());
+            ICClasses.Configuration.IConfigurationHandler config = (ICClasses.Configuration.IConfigurationHandler)System.Configuration.ConfigurationManager.GetSection("IConfiguration");
+            ICClasses.Configuration.IConfigurationHandler fresh = new ICClasses.Configuration.IConfigurationHandler();
+            config.LicenseKey = fresh.LicenseKey;
+            config.BatchPrefix = fresh.BatchPrefix;
+            config.DefaultProfile = fresh.DefaultProfile;
+            config.DefaultBatchType = fresh.DefaultBatchType;
+            config.DoNotShowWindow = fresh.DoNotShowWindow;
             typeof(ControlManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
