@@ -100,7 +100,7 @@ namespace Tests
 
                 TestDb.Exec("INSERT INTO Configuration (ConfigName, ConfigValue) VALUES ('Current Profile', '" + id + "')");
             }
-            typeof(ControlManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            Ui.Restart();
             using (ScanMainForm form = Ui.MainForm())
             {
                 Assert.Equal("Colour", Ui.Find<TextBox>(form, "ProfileNameBox").Text);

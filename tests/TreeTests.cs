@@ -77,10 +77,11 @@ namespace Tests
                 Ui.Find<Button>(form, "SaveBatch").PerformClick();
                 Assert.Equal(2L, Convert.ToInt64(TestDb.Scalar("SELECT COUNT(*) FROM Documents WHERE BatchId = " + _batch)));
             }
+            Ui.Restart();
             using (ScanMainForm form = Ui.MainForm())
             {
                 Assert.Equal(2, Node(form, "Letter (").Nodes.Count);
-                Assert.Equal("ID " + TestDb.Scalar("SELECT MIN(ID) + 1 FROM BatchDetails") + ", Page 1", Node(form, "Letter (").Nodes[0].Text);
+                Assert.EndsWith(", Page 2", Node(form, "Letter (").Nodes[1].Text);
                 Assert.Single(Node(form, "Form (").Nodes.Cast<TreeNode>());
                 Assert.Single(Node(form, "Uncategorized").Nodes.Cast<TreeNode>());
             }

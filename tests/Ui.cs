@@ -86,13 +86,22 @@ namespace Tests
             }
         }
 
+        /// <summary>What a restart of the program does: the configuration is read anew.</summary>
+        public static void Restart()
+        {
+            typeof(ICClasses.ControlManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
         /// <summary>A main window loaded as at start, for the user type given.</summary>
         public static ScanMainForm MainForm(string userType = "Desktop")
         {
             ScanMainForm form = new ScanMainForm();
             form.Show();
-            form.GetType().GetField("_userType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, userType);
-            TestDb.Call(form, "FillBatchList", 0);
+            if (Get<string>(form, "_userType") != userType)
+            {
+                form.GetType().GetField("_userType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, userType);
+                TestDb.Call(form, "FillBatchList", 0);
+            }
             return form;
         }
 

@@ -250,7 +250,7 @@ namespace ICClasses
         public DataTable SelectBatchDetailWithDocTypeForBatch(int iBatchID)
         {
             return Select("SELECT P.ID AS Id, P.PageNo, P.Format, P.FileName, P.DocumentId, P.DocPage, P.Status, D.DocTypeId, D.Name AS DocName " +
-                "FROM BatchDetails P LEFT JOIN Documents D ON D.ID = P.DocumentId WHERE P.BatchId = ? ORDER BY P.PageNo, P.ID", iBatchID);
+                "FROM BatchDetails P LEFT JOIN Documents D ON D.ID = P.DocumentId WHERE P.BatchId = ? ORDER BY P.DocPage, P.PageNo, P.ID", iBatchID);
         }
 
         public DataTable SelectBatchDetailsByDocumentAndStatus(int iDocID, string strStatus)

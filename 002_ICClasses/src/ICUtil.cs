@@ -171,6 +171,7 @@ namespace ICClasses
 				if(!dir.Exists)
 				{
 					dir.Create();
+					dir.Refresh();
 					if(!dir.Exists)
 					{
 						return false;
