@@ -100,7 +100,6 @@ namespace Tests
 
                 TestDb.Exec("INSERT INTO Configuration (ConfigName, ConfigValue) VALUES ('Current Profile', '" + id + "')");
             }
-            Ui.Restart();
             using (ScanMainForm form = Ui.MainForm())
             {
                 Assert.Equal("Colour", Ui.Find<TextBox>(form, "ProfileNameBox").Text);

@@ -77,7 +77,6 @@ namespace Tests
                 Ui.Find<Button>(form, "SaveBatch").PerformClick();
                 Assert.Equal(2L, Convert.ToInt64(TestDb.Scalar("SELECT COUNT(*) FROM Documents WHERE BatchId = " + _batch)));
             }
-            Ui.Restart();
             using (ScanMainForm form = Ui.MainForm())
             {
                 Assert.Equal(2, Node(form, "Letter (").Nodes.Count);

@@ -95,6 +95,7 @@ namespace Tests
         /// <summary>A main window loaded as at start, for the user type given.</summary>
         public static ScanMainForm MainForm(string userType = "Desktop")
         {
+            Restart();
             ScanMainForm form = new ScanMainForm();
             form.Show();
             if (Get<string>(form, "_userType") != userType)
