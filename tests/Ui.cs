@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using DocScan;
 
@@ -20,7 +21,7 @@ namespace Tests
             Queue<Action<Form>> queue = new Queue<Action<Form>>(answers);
             HashSet<Form> seen = new HashSet<Form>();
             int unexpected = 0;
-            Timer timer = new Timer();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 50;
             timer.Tick += delegate
             {
@@ -97,7 +98,12 @@ namespace Tests
         {
             Restart();
             ScanMainForm form = new ScanMainForm();
+            string error = "";
+            ThreadExceptionEventHandler handler = (sender, e) => error += e.Exception;
+            Application.ThreadException += handler;
             form.Show();
+            Application.ThreadException -= handler;
+            if (error.Length > 0) throw new InvalidOperationException("error at start: " + error);
             if (Get<string>(form, "_userType") != userType)
             {
                 form.GetType().GetField("_userType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, userType);
@@ -113,7 +119,10 @@ namespace Tests
 
         public static T Find<T>(Control parent, string name) where T : Control
         {
-            return (T)parent.Controls.Find(name, true)[0];
+            Control[] found = parent.Controls.Find(name, true);
+            if (found.Length == 0)
+                throw new InvalidOperationException(name + " not found in " + parent.Name + (parent.IsDisposed ? " (closed)" : ""));
+            return (T)found[0];
         }
     }
 }

@@ -351,9 +351,25 @@ namespace ICClasses
                 "P.IsBatchProperty, P.Name AS PropertyName FROM Properties P WHERE P.ObjectTypeId = ? ORDER BY P.PropertyOrder, P.ID", iObjectType);
         }
 
+        /// <summary>
+        /// The values come as the indexer's controls show them: dates as dd-MMM-yyyy, booleans as
+        /// TRUE or FALSE.
+        /// </summary>
         public DataTable SelectColumnsFromTableByKey(string strTable, string strKeyColumn, int iKey)
         {
-            return Select("SELECT * FROM " + strTable + " WHERE " + strKeyColumn + " = ?", iKey);
+            DataTable table = Select("SELECT * FROM " + strTable + " WHERE " + strKeyColumn + " = ?", iKey);
+            DataTable text = new DataTable(strTable);
+            foreach (DataColumn column in table.Columns)
+                text.Columns.Add(column.ColumnName, typeof(string));
+            foreach (DataRow row in table.Rows)
+            {
+                DataRow textRow = text.NewRow();
+                for (int i = 0; i < table.Columns.Count; i++)
+                    textRow[i] = row[i] is DateTime ? ((DateTime)row[i]).ToString("dd-MMM-yyyy")
+                        : row[i] is bool ? row[i].ToString().ToUpper() : row[i].ToString();
+                text.Rows.Add(textRow);
+            }
+            return text;
         }
 
         /// <summary>
