@@ -405,11 +405,7 @@ namespace viclib
 
         public static int savejpg(ref string strFile, ref imgdes desc, int quality) { return SavePicture(strFile, ref desc, ImageFormat.Jpeg, _jpgXRes, _jpgYRes); }
         public static int savepng(ref string strFile, ref imgdes desc, int mode) { return SavePicture(strFile, ref desc, ImageFormat.Png, _pngXRes, _pngYRes); }
-        public static int savebmp(ref string strFile, ref imgdes desc, int mode)
-        {
-            Img img = Get(ref desc);
-            return img == null ? NO_IMG : SavePicture(strFile, ref desc, ImageFormat.Bmp, _tifXRes, _tifYRes);
-        }
+        public static int savebmp(ref string strFile, ref imgdes desc, int mode) { return SavePicture(strFile, ref desc, ImageFormat.Bmp, _tifXRes, _tifYRes); }
 
         public static int tiffgetpageinfo(ref string strFile, ref int pages, ref int tagarray, int arraylen)
         {

@@ -27,7 +27,6 @@ namespace Tests
                 Assert.Equal("Invoices", list.Items[0].SubItems[2].Text);
                 Assert.Equal("<Unknown>", list.Items[1].SubItems[2].Text);
                 Assert.Equal(type, ((icBatch)list.Items[2].Tag).GetBatchType());
-                TestDb.Field(form, "_userType");
                 form.GetType().GetField("_userType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(form, "Scanner");
                 TestDb.Call(form, "FillBatchList", 0);
                 Assert.Single(list.Items.Cast());
