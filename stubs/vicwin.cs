@@ -30,8 +30,10 @@ namespace viclib
                 get
                 {
                     if (!_images.ContainsKey(ibuff)) return 0;
+                    // 32-bit, as libgdiplus leaves a 24-bit image unpainted in a double-buffered control.
                     using (Bitmap bmp = ToBitmap(_images[ibuff], new Rectangle(0, 0, _images[ibuff].W, _images[ibuff].H)))
-                        return bmp.GetHbitmap().ToInt64();
+                    using (Bitmap shown = new Bitmap(bmp))
+                        return shown.GetHbitmap().ToInt64();
                 }
             }
         }
@@ -392,7 +394,7 @@ namespace viclib
                 using (Bitmap bmp = ToBitmap(img, Area(ref desc, img)))
                 using (FileStream stream = File.Create(FilePath(strFile)))
                 {
-                    bmp.SetResolution(xres, yres);
+                    if (xres > 0 && yres > 0) bmp.SetResolution(xres, yres); // a file may carry no resolution
                     bmp.Save(stream, format);
                 }
                 return 0;

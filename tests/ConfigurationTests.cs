@@ -106,16 +106,53 @@ namespace Tests
         }
 
         [Fact]
-        public void HelpSaysWhenTheManualIsMissingAndAboutCloses()
+        public void HelpOpensTheManualOrSaysItIsMissingAndAboutCloses()
         {
             Assert.EndsWith("/", ICUtil.GetApplicationDirectory());
             Ui.Answering(() => ICUtil.ApplicationHelp(Images.Folder()), Ui.Reply(DialogResult.OK));
             Assert.Equal("Cannot find the Ihelp file in the application directory", Ui.Messages[Ui.Messages.Count - 1]);
+            string folder = Images.Folder();
+            string manual = folder + "Help/" + Path.GetFileName(ManualName().Replace('\\', '/'));
+            Directory.CreateDirectory(folder + "Help");
+            File.WriteAllText(manual, "%PDF-1.1\n1 0 obj<</Type/Catalog/Pages 2 0 R>>endobj 2 0 obj<</Type/Pages/Kids[3 0 R]/Count 1>>endobj " +
+                "3 0 obj<</Type/Page/Parent 2 0 R/MediaBox[0 0 300 200]>>endobj\ntrailer<</Root 1 0 R>>\n%%EOF\n");
+            ICUtil.ApplicationHelp(folder);
+            Assert.True(Viewers(manual, "mupdf", 100).Count > 0, "no viewer shows " + manual);
+            foreach (int pid in Viewers(manual, "mupdf", 1))
+                System.Diagnostics.Process.GetProcessById(pid).Kill();
             using (About about = new About())
             {
                 Assert.Contains("Version", about.Controls[0].Text);
                 Ui.Answering(() => about.ShowDialog(), form => ((Button)form.AcceptButton).PerformClick());
             }
+        }
+
+        /// <summary>The manual's file name, as ICUtil.ApplicationHelp holds it.</summary>
+        private static string ManualName()
+        {
+            System.Reflection.MethodInfo help = typeof(ICUtil).GetMethod("ApplicationHelp");
+            byte[] il = help.GetMethodBody().GetILAsByteArray();
+            for (int i = 0; i + 4 < il.Length; i++)
+                if (il[i] == 0x72 && il[i + 4] == 0x70 && help.Module.ResolveString(BitConverter.ToInt32(il, i + 1)).EndsWith(".pdf"))
+                    return help.Module.ResolveString(BitConverter.ToInt32(il, i + 1));
+            return null;
+        }
+
+        /// <summary>The processes whose command line names the file and the program, looked for up to the given tenths of a second.</summary>
+        private static System.Collections.Generic.List<int> Viewers(string file, string program, int tenths)
+        {
+            System.Collections.Generic.List<int> found = new System.Collections.Generic.List<int>();
+            for (int t = 0; t < tenths && found.Count == 0; t++, System.Threading.Thread.Sleep(100))
+                foreach (string dir in Directory.GetDirectories("/proc"))
+                {
+                    int pid;
+                    string command;
+                    if (!int.TryParse(Path.GetFileName(dir), out pid)) continue;
+                    try { command = File.ReadAllText(dir + "/cmdline"); }
+                    catch (IOException) { continue; }
+                    if (command.Contains(file) && command.Contains(program)) found.Add(pid);
+                }
+            return found;
         }
 
         [Fact]

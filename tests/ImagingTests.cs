@@ -61,6 +61,18 @@ namespace Tests
             }
         }
 
+        /// <summary>The colour the screen shows at a point of the control, once it has painted.</summary>
+        private static Color OnScreen(Control control, Point point)
+        {
+            for (int i = 0; i < 10; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+            using (Bitmap shot = new Bitmap(1, 1))
+            {
+                using (Graphics g = Graphics.FromImage(shot))
+                    g.CopyFromScreen(control.PointToScreen(point), Point.Empty, new Size(1, 1));
+                return shot.GetPixel(0, 0);
+            }
+        }
+
         [Fact]
         public void APageIsShownFittedAndThePagesAreBrowsed()
         {
@@ -71,6 +83,7 @@ namespace Tests
                 PictureBox box = Ui.Find<PictureBox>(form, "ImagePB");
                 Panel panel = Ui.Find<Panel>(form, "PicturePanel");
                 Assert.Contains(box.Image.Width, new[] { panel.Width, panel.Width - SystemInformation.VerticalScrollBarWidth - 9 });
+                Assert.Equal(Color.Black.ToArgb(), OnScreen(box, new Point(5, 5)).ToArgb());
                 Ui.Find<Button>(form, "FitHeight").PerformClick();
                 Assert.Contains(box.Image.Height, new[] { panel.Height, panel.Height - SystemInformation.HorizontalScrollBarHeight - 9 });
                 Ui.Find<Button>(form, "FullSize").PerformClick();
@@ -107,7 +120,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ACropIsAddedToTheBatchOrDroppedAndAClickWithoutADragDoesNothing()
+        public void ACropIsAddedToTheBatchPrintedOrDroppedAndAClickWithoutADragDoesNothing()
         {
             int batch; string folder;
             using (ScanMainForm form = ImportedBatch(out batch, out folder))
@@ -120,7 +133,12 @@ namespace Tests
                 Assert.Equal(6, Directory.GetFiles(folder).Length);
                 int inTemp = Directory.GetFiles(temp).Length;
                 Select(form, 4);
-                Ui.Answering(() => TestDb.Call(form, "DisplayCroppedImage", new Point(0, 0), new Point(40, 40)), Ui.Click("PrintImage"), Ui.Reply(DialogResult.Cancel));
+                string printed = Environment.GetEnvironmentVariable("HOME") + "/PDF";
+                int pdfs = Directory.Exists(printed) ? Directory.GetFiles(printed).Length : 0;
+                Ui.Answering(() => TestDb.Call(form, "DisplayCroppedImage", new Point(0, 0), new Point(40, 40)), Ui.Click("PrintImage"), Ui.Click("PrintButton"));
+                for (int t = 0; t < 200 && (!Directory.Exists(printed) || Directory.GetFiles(printed).Length == pdfs); t++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Equal(pdfs + 1, Directory.GetFiles(printed).Length);
                 Select(form, 4);
                 Ui.Answering(() => TestDb.Call(form, "DisplayCroppedImage", new Point(0, 0), new Point(40, 40)), Ui.Click("Cancel"));
                 Assert.Equal(inTemp + 1, Directory.GetFiles(temp).Length);

@@ -289,6 +289,12 @@ namespace ICClasses
                 System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo();
                 info.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
                 info.FileName = strFile;
+                if (System.IO.Path.DirectorySeparatorChar == '/')
+                {
+                    // Mono's shell starts only programs: the desktop's opener shows the PDF.
+                    info.FileName = "xdg-open";
+                    info.Arguments = "\"" + fi.FullName + "\"";
+                }
                 info.CreateNoWindow = false;
                 info.WorkingDirectory = _strAppFolder;
                 // Opens the PDF through the shell with its associated program.
