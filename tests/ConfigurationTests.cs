@@ -117,8 +117,9 @@ namespace Tests
             File.WriteAllText(manual, "%PDF-1.1\n1 0 obj<</Type/Catalog/Pages 2 0 R>>endobj 2 0 obj<</Type/Pages/Kids[3 0 R]/Count 1>>endobj " +
                 "3 0 obj<</Type/Page/Parent 2 0 R/MediaBox[0 0 300 200]>>endobj\ntrailer<</Root 1 0 R>>\n%%EOF\n");
             ICUtil.ApplicationHelp(folder);
-            Assert.True(Viewers(manual, "mupdf", 100).Count > 0, "no viewer shows " + manual);
-            foreach (int pid in Viewers(manual, "mupdf", 1))
+            System.Collections.Generic.List<int> viewers = Viewers(manual, "mupdf", 100);
+            Assert.True(viewers.Count > 0, "no viewer shows " + manual);
+            foreach (int pid in viewers)
                 System.Diagnostics.Process.GetProcessById(pid).Kill();
             using (About about = new About())
             {
@@ -133,8 +134,10 @@ namespace Tests
             System.Reflection.MethodInfo help = typeof(ICUtil).GetMethod("ApplicationHelp");
             byte[] il = help.GetMethodBody().GetILAsByteArray();
             for (int i = 0; i + 4 < il.Length; i++)
-                if (il[i] == 0x72 && il[i + 4] == 0x70 && help.Module.ResolveString(BitConverter.ToInt32(il, i + 1)).EndsWith(".pdf"))
-                    return help.Module.ResolveString(BitConverter.ToInt32(il, i + 1));
+            {
+                string text = il[i] == 0x72 && il[i + 4] == 0x70 ? help.Module.ResolveString(BitConverter.ToInt32(il, i + 1)) : "";
+                if (text.EndsWith(".pdf")) return text;
+            }
             return null;
         }
 
