@@ -123,7 +123,8 @@ namespace Tests
                 System.Diagnostics.Process.GetProcessById(pid).Kill();
             using (About about = new About())
             {
-                Assert.Contains("Version", about.Controls[0].Text);
+                Assert.Equal(Application.ProductName + "\nVersion 1.0.0", about.Controls[0].Text);
+                Assert.Equal("iCapture", Application.ProductName);
                 Ui.Answering(() => about.ShowDialog(), form => ((Button)form.AcceptButton).PerformClick());
             }
         }
