@@ -67,6 +67,11 @@ namespace Tests
                 Assert.Equal("Mail", Ui.Find<ListView>(form, "BatchListView").Items[0].SubItems[2].Text);
                 TreeNode root = Ui.Find<TreeView>(form, "DocTreeView").Nodes[0];
                 Assert.Equal(2, root.Nodes[root.Nodes.Count - 1].Nodes.Count);
+                Ui.Find<ToolStrip>(form, "MainToolBar").Items["DocSepTB"].PerformClick();
+                Assert.Equal(_letter + "," + _form, TestDb.Scalar("SELECT GROUP_CONCAT(DocTypeId ORDER BY ID) FROM Documents").ToString());
+                Assert.Equal(1L, Convert.ToInt64(TestDb.Scalar("SELECT COUNT(*) FROM BatchDetails P JOIN Documents D ON D.ID = P.DocumentId WHERE P.PageNo = 5 AND P.DocPage = 2")));
+                root = Ui.Find<TreeView>(form, "DocTreeView").Nodes[0];
+                Assert.Equal(3, root.Nodes.Count);
             }
         }
 

@@ -534,10 +534,12 @@ namespace ICClasses
 
         /// <summary>
         /// An identified page starts a document of its type; the pages after it join that document
-        /// until the next identified page. Pages before the first one stay uncategorized.
+        /// until the next identified page. Pages before the first one stay uncategorized. The
+        /// batch's earlier documents go first, so a second run gives the same documents.
         /// </summary>
         public void IdentifyDocumentsInBatch(int iBatchID, int iBatchType, IDDefinitionList idDefinitions, string strBatchRoot, string strTempFolder)
         {
+            DeleteAllBatchDocuments(iBatchID);
             int iDocID = 0;
             int iDocPage = 0;
             int iPosition = 0;
