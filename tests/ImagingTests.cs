@@ -128,7 +128,13 @@ namespace Tests
                 Select(form, 4);
                 Ui.Find<Button>(form, "CutImage").PerformClick();
                 string temp = Local(Ui.Get<string>(form, "_strTempFolder"));
-                Ui.Answering(() => TestDb.Call(form, "DisplayCroppedImage", new Point(0, 0), new Point(40, 40)), Ui.Click("AddToBatch"));
+                bool offered = false;
+                Ui.Answering(() => TestDb.Call(form, "DisplayCroppedImage", new Point(0, 0), new Point(40, 40)), dialog =>
+                {
+                    offered = Ui.Find<Button>(dialog, "PrintImage").Visible && Ui.Find<Button>(dialog, "SaveToFile").Visible;
+                    Ui.Find<Button>(dialog, "AddToBatch").PerformClick();
+                });
+                Assert.True(offered);
                 Assert.Equal(6L, Convert.ToInt64(TestDb.Scalar("SELECT COUNT(*) FROM BatchDetails WHERE BatchId = " + batch)));
                 Assert.Equal(6, Directory.GetFiles(folder).Length);
                 int inTemp = Directory.GetFiles(temp).Length;

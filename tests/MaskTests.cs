@@ -43,11 +43,14 @@ namespace Tests
                 Tree(form).SelectedNode = Tree(form).Nodes[0].Nodes[0];
                 Assert.Equal(2, Ui.Find<ComboBox>(form, "PageCombo").Items.Count);
                 Ui.Find<ComboBox>(form, "PageCombo").SelectedIndex = 1;
+                bool offered = true;
                 Ui.Answering(() => TestDb.Call(form, "DisplayCroppedImage", new Point(5, 5), new Point(50, 50)), dialog =>
                 {
+                    offered = Ui.Find<Button>(dialog, "PrintImage").Visible || Ui.Find<Button>(dialog, "SaveToFile").Visible;
                     Ui.Find<TextBox>(dialog, "ZoneName").Text = "NameZone";
                     Ui.Find<Button>(dialog, "AddToBatch").PerformClick();
                 });
+                Assert.False(offered);
                 Assert.Equal("NameZone|1|" + letter, TestDb.Scalar("SELECT CONCAT_WS('|', Name, PageNo, DocTypeId) FROM Zones WHERE PropertyId = " + name));
                 Ui.Answering(() => TestDb.Call(form, "DisplayCroppedImage", new Point(5, 5), new Point(50, 50)), Ui.Reply(DialogResult.OK));
                 Assert.Equal("Only one zone can be added per property.", Ui.Messages[Ui.Messages.Count - 1]);

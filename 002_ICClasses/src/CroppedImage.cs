@@ -11,7 +11,7 @@ namespace ICClasses
         public bool _bSave = false;
         public bool _bPrint = false;
         /// <summary>
-        /// Shown and editable only when the caller sets it.
+        /// Shown and editable only when the caller sets it; Print and Save To File are hidden then.
         /// </summary>
         public string _strZoneName = "";
 
@@ -41,6 +41,7 @@ namespace ICClasses
         {
             ZoneName.Text = _strZoneName;
             ZoneName.Visible = _strZoneName.Length > 0;
+            PrintImage.Visible = SaveToFile.Visible = _strZoneName.Length <= 0;
             if (_strImageFile.Length <= 0)
             {
                 return;
