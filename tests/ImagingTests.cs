@@ -159,15 +159,19 @@ namespace Tests
         }
 
         [Fact]
-        public void APageIsSavedToDiskWithItsExtension()
+        public void APageIsSavedToDiskWithItsExtensionAlsoOverAnExistingFile()
         {
             int batch; string folder;
             using (ScanMainForm form = ImportedBatch(out batch, out folder))
             {
                 Select(form, 4);
                 string target = Images.Folder() + "copy";
-                Ui.Answering(() => Ui.Find<Button>(form, "SaveToDisk").PerformClick(), Ui.ChooseFile(target));
-                Assert.True(File.Exists(target + ".png"));
+                File.WriteAllText(target + ".png", "old");
+                Ui.Answering(() => Ui.Press(Ui.Find<TreeView>(form, "DocTreeView"), Ui.Find<Button>(form, "SaveToDisk")), Ui.ChooseFile(target + ".png"), Ui.Reply(DialogResult.OK));
+                Assert.Equal(File.ReadAllBytes(folder + TestDb.Scalar("SELECT FileName FROM BatchDetails WHERE PageNo = 5")), File.ReadAllBytes(target + ".png"));
+                Select(form, 4);
+                Ui.Answering(() => Ui.Press(Ui.Find<TreeView>(form, "DocTreeView"), Ui.Find<Button>(form, "SaveToDisk")), Ui.ChooseFile(target + "2"));
+                Assert.True(File.Exists(target + "2.png"));
             }
         }
 

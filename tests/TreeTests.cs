@@ -111,7 +111,7 @@ namespace Tests
             using (ScanMainForm form = Batch())
             {
                 Ui.Find<TreeView>(form, "DocTreeView").SelectedNode = Node(form, "Uncategorized").Nodes[1];
-                Ui.Answering(() => Ui.Find<Button>(form, "PageDelete").PerformClick(), Ui.Reply(DialogResult.Yes));
+                Ui.Answering(() => Ui.Press(Ui.Find<TreeView>(form, "DocTreeView"), Ui.Find<Button>(form, "PageDelete")), Ui.Reply(DialogResult.Yes));
                 Assert.Equal("1:0:0,2:0:0,3:0:0", Pages("BatchId = " + _batch));
                 Assert.Equal(3, Node(form, "Uncategorized").Nodes.Count);
             }
@@ -127,7 +127,7 @@ namespace Tests
                 TestDb.Exec("INSERT INTO BatchDetails (BatchId, PageNo, Format, FileName) VALUES (" + other + ", 1, 'PNG', 'x.png')");
                 Ui.Find<TreeView>(form, "DocTreeView").SelectedNode = Node(form, "Uncategorized").Nodes[0];
                 string file = (string)TestDb.Scalar("SELECT FileName FROM BatchDetails WHERE BatchId = " + _batch + " AND PageNo = 1");
-                Ui.Answering(() => Ui.Find<Button>(form, "MovePage").PerformClick(), Ui.Click("AddToBatch"));
+                Ui.Answering(() => Ui.Press(Ui.Find<TreeView>(form, "DocTreeView"), Ui.Find<Button>(form, "MovePage")), Ui.Click("AddToBatch"));
                 Assert.Equal("2:0:0,1:0:0", Pages("BatchId = " + other));
                 Assert.Equal("1:0:0,2:0:0,3:0:0", Pages("BatchId = " + _batch));
                 Assert.True(File.Exists(root + other + "/" + file));

@@ -55,6 +55,17 @@ namespace Tests
             return form => form.DialogResult = result;
         }
 
+        /// <summary>
+        /// A mouse click on a button while another control holds the focus: the focus moves to the
+        /// button first (so that control's Leave runs), then the click.
+        /// </summary>
+        public static void Press(Control focused, Button button)
+        {
+            focused.Focus();
+            button.Focus();
+            button.PerformClick();
+        }
+
         public static Action<Form> Click(string button)
         {
             return form => Find<Button>(form, button).PerformClick();

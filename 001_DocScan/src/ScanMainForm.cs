@@ -1186,7 +1186,6 @@ namespace DocScan {
       this.DocTreeView.TabIndex = 104;
       this.DocTreeView.DragDrop += new System.Windows.Forms.DragEventHandler( this.DocTreeView_DragDrop );
       this.DocTreeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler( this.DocTreeView_AfterSelect );
-      this.DocTreeView.Leave += new System.EventHandler( this.DocTreeView_Leave );
       this.DocTreeView.DragEnter += new System.Windows.Forms.DragEventHandler( this.DocTreeView_DragEnter );
       this.DocTreeView.ItemDrag += new System.Windows.Forms.ItemDragEventHandler( this.DocTreeView_ItemDrag );
       this.DocTreeView.DragOver += new System.Windows.Forms.DragEventHandler( this.DocTreeView_DragOver );
@@ -3290,7 +3289,7 @@ namespace DocScan {
       if( strDestExt != strFormat.ToLower() ) {
         strDestFile = strDestFile + "." + strFormat.ToLower();
       }
-      fi.CopyTo( strDestFile );
+      fi.CopyTo( strDestFile , true );
     }
 
     private void DocTreeView_Leave( object sender , EventArgs e ) {
