@@ -35,11 +35,13 @@ namespace Tests
         }
 
         [Fact]
-        public void ABatchIsCreatedThroughTheDialogWithItsIndexValueThenWithoutTheDialog()
+        public void ABatchIsCreatedThroughTheDialogWithItsIndexValuesThenWithoutTheDialog()
         {
             TestDb.Reset();
             int prop;
             int type = TestDb.BatchType("Invoices", out prop);
+            int date = TestDb.Exec("INSERT INTO Properties (ObjectTypeId, Name, PropertyDesc, PropertyType, IsRequired, IsBatchProperty) VALUES (" + type + ", 'Received', 'Received On', 'DATE', 1, 1)");
+            TestDb.Exec("ALTER TABLE BATCHTABLE_" + type + " ADD COLUMN_" + date + " DATETIME");
             int controls = -1;
             using (ScanMainForm form = Ui.MainForm())
             {
@@ -56,8 +58,8 @@ namespace Tests
                 });
                 int first = System.Convert.ToInt32(TestDb.Scalar("SELECT ID FROM Batches WHERE Name = 'First' AND Status = 'A' AND BatchTypeId = " + type));
                 Assert.Equal(first, Ui.Get<int>(form, "_selectedBatch"));
-                Assert.Equal(3, controls);
-                Assert.Equal("REF-7", TestDb.Scalar("SELECT COLUMN_" + prop + " FROM BATCHTABLE_" + type + " WHERE BatchID = " + first));
+                Assert.Equal(5, controls);
+                Assert.Equal("REF-7|" + System.DateTime.Today.ToString("yyyy-MM-dd"), TestDb.Scalar("SELECT CONCAT_WS('|', COLUMN_" + prop + ", DATE(COLUMN_" + date + ")) FROM BATCHTABLE_" + type + " WHERE BatchID = " + first));
                 TestDb.Call(form, "CreateNewBatch");
                 Assert.Equal(type, System.Convert.ToInt32(TestDb.Scalar("SELECT BatchTypeId FROM Batches WHERE Name = 'Batch_" + (first + 1) + "'")));
                 Assert.Equal(2, Ui.Find<ListView>(form, "BatchListView").Items.Count);

@@ -313,7 +313,7 @@ namespace ICClasses
                         case "DATE":
                             if( !_bSearch)
                             {
-                                DateTimePicker propDT = new DateTimePicker();
+                                icDateTimePicker propDT = new icDateTimePicker();
                                 propDT.Format = DateTimePickerFormat.Custom;
                                 propDT.CustomFormat = "dd-MMM-yyyy";
                                 propDT.Width = _ControlWidth;

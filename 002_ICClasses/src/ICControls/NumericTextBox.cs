@@ -54,14 +54,15 @@ namespace ICControls
     }
 
     /// <summary>
-    /// The DateTimePicker a search indexer shows blank until a date is picked: its Text stays ""
-    /// while the custom format is blank.
+    /// The DateTimePicker of an indexer. A search indexer shows it blank until a date is picked:
+    /// its Text stays "" while the custom format is blank. Once its window is gone (a dialog that
+    /// has closed), its Text is still the date it shows.
     /// </summary>
     public class icDateTimePicker : DateTimePicker
     {
         public override string Text
         {
-            get { return CustomFormat == " " ? "" : base.Text; }
+            get { return CustomFormat == " " ? "" : IsHandleCreated ? base.Text : Value.ToString(CustomFormat); }
             set { base.Text = value; }
         }
     }
