@@ -313,11 +313,18 @@ namespace viclib
             img = null; xres = 0; yres = 0;
             try
             {
+                byte[] head = new byte[26];
                 using (FileStream stream = File.OpenRead(FilePath(strFile)))
                 using (Bitmap bmp = new Bitmap(stream))
                 {
                     int bits = Image.GetPixelFormatSize(bmp.PixelFormat);
-                    img = FromBitmap(bmp, Depth(bits == 8 && (bmp.PixelFormat & PixelFormat.Indexed) == 0 ? 24 : bits));
+                    int depth = Depth(bits == 8 && (bmp.PixelFormat & PixelFormat.Indexed) == 0 ? 24 : bits);
+                    // A greyscale PNG (colour type 0 in its header) is a grey image, whatever depth
+                    // libgdiplus loads it in.
+                    stream.Position = 0;
+                    if (bmp.RawFormat.Equals(ImageFormat.Png) && stream.Read(head, 0, head.Length) == head.Length && head[25] == 0)
+                        depth = Depth(Math.Min((int)head[24], 8));
+                    img = FromBitmap(bmp, depth);
                     xres = (int)Math.Round(bmp.HorizontalResolution);
                     yres = (int)Math.Round(bmp.VerticalResolution);
                 }

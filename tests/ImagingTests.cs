@@ -176,7 +176,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DeskewShowsASkewedLineStraight()
+        public void DeskewShowsASkewedLineStraightOnABlackAndWhiteTifAndAGreyPng()
         {
             TestDb.Reset();
             int batch = TestDb.Exec("INSERT INTO Batches (Name, BatchTypeId, Status, CreatedOn) VALUES ('B1', 0, 'A', NOW())");
@@ -189,21 +189,29 @@ namespace Tests
                     g.DrawLine(new Pen(Color.Black, 4), 0, 500, 1199, 500 + (int)(1199 * Math.Tan(3 * Math.PI / 180)));
                 }
                 skewed.Save(source + "skewed.png", ImageFormat.Png);
+                Images.GreyPng(source + "grey.png", skewed);
             }
             string bw = source + "skewed.tif";
             string png = source + "skewed.png";
+            string grey = source + "grey.png";
             vicTif(png, bw);
             using (ScanMainForm form = Ui.MainForm())
             {
                 string root = Ui.Get<string>(form, "_strBatchRootFolder");
                 new VictorView().ImportImage(ref bw, root, batch, new ProgressBar());
+                new VictorView().ImportImage(ref grey, root, batch, new ProgressBar());
                 TestDb.Call(form, "FillDocumentTree", Ui.Get<icBatch>(form, "_currentBatch"));
-                Select(form, 0);
-                Ui.Find<Button>(form, "FullSize").PerformClick();
                 PictureBox box = Ui.Find<PictureBox>(form, "ImagePB");
-                Assert.InRange(Tilt((Bitmap)box.Image), 25, 40);
-                Ui.Find<Button>(form, "Deskew").PerformClick();
-                Assert.InRange(Tilt((Bitmap)box.Image), -3, 3);
+                Button deskew = Ui.Find<Button>(form, "Deskew");
+                Assert.True(deskew.Visible && form.ClientRectangle.Contains(form.RectangleToClient(deskew.RectangleToScreen(deskew.ClientRectangle))));
+                for (int page = 0; page < 2; page++)
+                {
+                    Select(form, page);
+                    Ui.Find<Button>(form, "FullSize").PerformClick();
+                    Assert.InRange(Tilt((Bitmap)box.Image), 25, 40);
+                    deskew.PerformClick();
+                    Assert.InRange(Tilt((Bitmap)box.Image), -3, 3);
+                }
             }
         }
 

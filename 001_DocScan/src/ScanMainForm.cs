@@ -570,7 +570,6 @@ namespace DocScan {
       this.controlspanel.Controls.Add( this.FullSize );
       this.controlspanel.Controls.Add( this.FitImage );
       this.controlspanel.Controls.Add( this.CutImage );
-      this.controlspanel.Controls.Add( this.Deskew );
       this.controlspanel.Controls.Add( this.FitHeight );
       this.controlspanel.Controls.Add( this.FitWidth );
       this.controlspanel.Controls.Add( this.ZoomSlider );
@@ -653,10 +652,10 @@ namespace DocScan {
       // Deskew
       // 
       this.Deskew.Image = ( (System.Drawing.Image) ( a.GetObject( "Deskew.Image" ) ) );
-      this.Deskew.Location = new System.Drawing.Point( 4, 670 );
+      this.Deskew.Location = new System.Drawing.Point( 373, 249 );
       this.Deskew.Name = "Deskew";
       this.Deskew.Size = new System.Drawing.Size( 48, 48 );
-      this.Deskew.TabIndex = 35;
+      this.Deskew.TabIndex = 108;
       this.ICTooltip.SetToolTip( this.Deskew, "Deskew" );
       this.Deskew.UseVisualStyleBackColor = true;
       this.Deskew.Click += new System.EventHandler( this.Deskew_Click );
@@ -1121,6 +1120,7 @@ namespace DocScan {
       // 
       this.ScanPage.BackColor = System.Drawing.SystemColors.Control;
       this.ScanPage.Controls.Add( this.SaveToDisk );
+      this.ScanPage.Controls.Add( this.Deskew );
       this.ScanPage.Controls.Add( this.AddDoc );
       this.ScanPage.Controls.Add( this.SaveBatch );
       this.ScanPage.Controls.Add( this.DocTreeView );
