@@ -110,10 +110,14 @@ namespace Tests
         {
             using (ScanMainForm form = Batch())
             {
+                string folder = Ui.Get<string>(form, "_strBatchRootFolder").Replace('\\', '/') + _batch + "/";
+                string file = (string)TestDb.Scalar("SELECT FileName FROM BatchDetails WHERE BatchId = " + _batch + " AND PageNo = 2");
                 Ui.Find<TreeView>(form, "DocTreeView").SelectedNode = Node(form, "Uncategorized").Nodes[1];
                 Ui.Answering(() => Ui.Press(Ui.Find<TreeView>(form, "DocTreeView"), Ui.Find<Button>(form, "PageDelete")), Ui.Reply(DialogResult.Yes));
                 Assert.Equal("1:0:0,2:0:0,3:0:0", Pages("BatchId = " + _batch));
                 Assert.Equal(3, Node(form, "Uncategorized").Nodes.Count);
+                Assert.False(File.Exists(folder + file));
+                Assert.Equal(3, Directory.GetFiles(folder).Length);
             }
         }
 

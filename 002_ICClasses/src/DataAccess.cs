@@ -273,9 +273,19 @@ namespace ICClasses
             Execute("UPDATE BatchDetails SET DocumentId = ?, DocPage = ? WHERE ID = ?", iDocID, iDocPage, iPageID);
         }
 
+        /// <summary>
+        /// The page's row goes, and its file in the batch folder with it.
+        /// </summary>
         public void DeleteBatchDetail(int iPageID)
         {
+            DataTable pages = Select("SELECT BatchId, FileName FROM BatchDetails WHERE ID = ?", iPageID);
             Execute("DELETE FROM BatchDetails WHERE ID = ?", iPageID);
+            foreach (DataRow page in pages.Rows)
+            {
+                string strFile = GetPageFile(ControlManager.Instance.GetBaseConfigurationObj.BatchFolder, Convert.ToInt32(page["BatchId"]), page);
+                if (File.Exists(strFile))
+                    File.Delete(strFile);
+            }
         }
 
         /// <summary>
