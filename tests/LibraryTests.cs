@@ -84,8 +84,15 @@ namespace Tests
             int type = TestDb.Exec("INSERT INTO ObjectTypes (Name, Type) VALUES ('Letter', 'D')");
             int name = TestDb.Exec("INSERT INTO Properties (ObjectTypeId, Name, PropertyDesc, PropertyType) VALUES (" + type + ", 'Name', 'Name', 'STRING')");
             int amount = TestDb.Exec("INSERT INTO Properties (ObjectTypeId, Name, PropertyDesc, PropertyType) VALUES (" + type + ", 'Amount', 'Amount', 'INTEGER')");
-            TestDb.Exec("CREATE TABLE DOCTABLE_" + type + " (DocID INT, DocTypeId INT, COLUMN_" + name + " NVARCHAR(50), COLUMN_" + amount + " INT)");
-            TestDb.Exec("INSERT INTO DOCTABLE_" + type + " VALUES (1, " + type + ", 'Acme Ltd', 5), (2, " + type + ", 'Acme Inc', 50), (3, " + type + ", 'Other', 70)");
+            TestDb.Exec("CREATE TABLE DOCTABLE_" + type + " (DocID INT PRIMARY KEY, DocTypeId INT NOT NULL DEFAULT " + type + ", COLUMN_" + name + " NVARCHAR(50), COLUMN_" + amount + " INT)");
+            string[,] documents = { { "Acme Ltd", "5" }, { "Acme Inc", "50" }, { "Other", "70" } };
+            for (int doc = 1; doc <= 3; doc++)
+            {
+                DocIndexer indexer = new DocIndexer(doc, type, "", false);
+                ((IndexProperty)indexer.GetPropertyList()[0]).SetIndexValue(documents[doc - 1, 0]);
+                ((IndexProperty)indexer.GetPropertyList()[1]).SetIndexValue(documents[doc - 1, 1]);
+                indexer.SaveIndexData();
+            }
             DocIndexer search = new DocIndexer(0, type, "", true);
             ((IndexProperty)search.GetPropertyList()[0]).SetIndexValue("Acme");
             ((IndexProperty)search.GetPropertyList()[1]).SetIndexValue(">=10");
