@@ -1310,7 +1310,7 @@ namespace DocScan {
       this.BackPanel.Controls.Add( this.iCaptureTabs );
       this.BackPanel.Location = new System.Drawing.Point( 3, 230 );
       this.BackPanel.Name = "BackPanel";
-      this.BackPanel.Size = new System.Drawing.Size( 437, 515 );
+      this.BackPanel.Size = new System.Drawing.Size( 437, 512 );
       this.BackPanel.TabIndex = 101;
       // 
       // ScanMainForm
