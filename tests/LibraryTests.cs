@@ -117,6 +117,12 @@ namespace Tests
             Assert.Equal(1, db.ExecuteNonQuery("INSERT INTO LookupItems (LookupId, ItemValue) VALUES (1, ?)"));
             Assert.Equal(1, Convert.ToInt32(db.ExecuteScalar("SELECT COUNT(*) FROM LookupItems")));
             Assert.Equal("V1", db.ExecuteDataSet("SELECT ItemValue FROM LookupItems").Tables[0].Rows[0][0]);
+            db.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS DOCTABLE_0 (DocID INT, COLUMN_1 NVARCHAR(9), COLUMN_2 DATETIME)");
+            db.ExecuteNonQuery("DELETE FROM DOCTABLE_0");
+            db.AddParameter("?", null);
+            db.AddParameter("?", DBNull.Value);
+            Assert.Equal(1, db.ExecuteNonQuery("INSERT INTO DOCTABLE_0 VALUES (1, ?, ?)"));
+            Assert.Equal(2L, Convert.ToInt64(db.ExecuteScalar("SELECT (COLUMN_1 IS NULL) + (COLUMN_2 IS NULL) FROM DOCTABLE_0")));
             using (var reader = db.ExecuteReader("SELECT ItemValue FROM LookupItems", LanneRa.Database.ConnectionState.KeepOpen))
                 Assert.True(reader.Read());
             db.Dispose();
@@ -136,6 +142,10 @@ namespace Tests
             ICClasses.Configuration.IConfigurationHandler config = new ICClasses.Configuration.IConfigurationHandler();
             config.DatabaseConnectionString = secret;
             Assert.Equal(TestDb.ConnectionString, config.DatabaseConnectionString);
+            Assert.Equal("Pwd=Gr\u00fc\u00dfe", Util.DecryptString(Util.EncryptString("Pwd=Gr\u00fc\u00dfe")));
+            byte[] damaged = Convert.FromBase64String(secret);
+            config.DatabaseConnectionString = Convert.ToBase64String(damaged, 0, damaged.Length - 1);
+            Assert.Throws<ICClasses.Exceptions.ConfiguratorException>(() => config.DatabaseConnectionString);
             string text = BaseException.Format(null, 3, "Top", new Exception("Outer", new Exception("Inner")));
             Assert.Contains("Top", text);
             Assert.Contains("1) Outer\n2) Inner", text);

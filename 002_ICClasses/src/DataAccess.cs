@@ -411,17 +411,7 @@ namespace ICClasses
         private void AddIndexParameters(IndexProperty[] properties)
         {
             foreach (IndexProperty property in properties)
-            {
-                object value = GetTypedValue(property);
-                if (value == DBNull.Value)
-                {
-                    System.Data.Common.DbParameter param = _dbHelper.Command.CreateParameter();
-                    param.Value = DBNull.Value;
-                    _dbHelper.AddParameter(param);
-                }
-                else
-                    _dbHelper.AddParameter("?", value);
-            }
+                _dbHelper.AddParameter("?", GetTypedValue(property));
         }
 
         public void InsertIndexData(string strTable, string strKeyColumn, int iKey, IndexProperty[] properties)

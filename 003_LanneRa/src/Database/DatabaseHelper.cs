@@ -135,8 +135,12 @@ namespace LanneRa.Database
 			DbParameter param = objFactory.CreateParameter();
 			param.ParameterName = name;
 
-			switch (value.GetType().Name)
+			switch (value == null ? "DBNull" : value.GetType().Name)
 			{
+				case "DBNull":
+					param.Value = DBNull.Value;
+					break;
+
 				case "String":
 					param.DbType = DbType.String;
 					param.Value = (string) value;
@@ -557,6 +561,10 @@ namespace LanneRa.Database
 			}
 			catch(Exception ex)
 			{
+				if (connectionstate == ConnectionState.CloseOnExit)
+				{
+					objConnection.Close();
+				}
 				throw new BaseDataException(GetType(),0, "Execute Reader failed",ex);
 			}
 			finally

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -12,23 +13,23 @@ namespace LanneRa.Misc
 	{
 
 		/// <summary>
-		/// This overload method use default key to Encrypt the plain text
+		/// This overload method use the key of the EncryptionKey application setting to Encrypt the plain text
 		/// </summary>
 		/// <param name="strText">string</param>
 		/// <returns>string</returns>
 		public static string EncryptString(string strText)
 		{
-			return EncryptString(strText, "DEFAULT_KEY_PLACEHOLDER");
+			return EncryptString(strText, ConfigurationManager.AppSettings["EncryptionKey"]);
 		}
 
 		/// <summary>
-		/// This overload method use default key to Decrypt the encrypted string
+		/// This overload method use the key of the EncryptionKey application setting to Decrypt the encrypted string
 		/// </summary>
 		/// <param name="EncryptedString">string</param>
 		/// <returns>string</returns>
 		public static string DecryptString(string EncryptedString)
 		{
-			return DecryptString(EncryptedString, "DEFAULT_KEY_PLACEHOLDER");
+			return DecryptString(EncryptedString, ConfigurationManager.AppSettings["EncryptionKey"]);
 		}
 				
 
@@ -49,7 +50,7 @@ namespace LanneRa.Misc
 			vstrTextToBeEncrypted = StripNullCharacters(vstrTextToBeEncrypted);
 
 			// Convert the text to a byte array
-			bytValue = Encoding.ASCII.GetBytes(vstrTextToBeEncrypted.ToCharArray());
+			bytValue = Encoding.UTF8.GetBytes(vstrTextToBeEncrypted.ToCharArray());
 
 			// Get the Key Length and normalize to 32 characters
 			keyLength = vstrEncryptionKey.Length;
@@ -155,11 +156,13 @@ namespace LanneRa.Misc
 				objMemoryStream.Close();
 				cryptoStream.Close();
 			}
-			catch
+			// Read has already taken the final block, so FlushFinalBlock refuses a second one. A wrong
+			// key or damaged data fails in Read with a CryptographicException, which goes to the caller.
+			catch (NotSupportedException)
 			{
 			}
 		    
-			sResult = StripNullCharacters(Encoding.ASCII.GetString(bytTemp));
+			sResult = StripNullCharacters(Encoding.UTF8.GetString(bytTemp));
 			return sResult;
 		}
 
