@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using DocScan;
 using ICClasses;
@@ -108,6 +109,10 @@ namespace Tests
             {
                 string folder = Ui.Get<string>(form, "_strBatchRootFolder") + batch;
                 System.IO.Directory.CreateDirectory(folder.Replace('\\', '/'));
+                Ui.Get<icBatch>(form, "_currentBatch").MarkDirty();
+                Ui.Answering(() => TestDb.Call(form, "DeleteBatch"), Ui.Reply(DialogResult.No));
+                Assert.True(Ui.Get<icBatch>(form, "_currentBatch").IsDirty());
+                Assert.Single(Ui.Find<TreeView>(form, "DocTreeView").Nodes.Cast<TreeNode>());
                 Ui.Answering(() => TestDb.Call(form, "DeleteBatch"), Ui.Reply(DialogResult.Yes));
                 Assert.Equal(0L, System.Convert.ToInt64(TestDb.Scalar("SELECT COUNT(*) FROM Batches")));
                 Assert.Equal(0L, System.Convert.ToInt64(TestDb.Scalar("SELECT COUNT(*) FROM BatchDetails")));

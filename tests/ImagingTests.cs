@@ -108,6 +108,10 @@ namespace Tests
             {
                 Select(form, 4);
                 Ui.Find<Button>(form, "RotateLeft").PerformClick();
+                Select(form, 3);
+                Assert.False(Ui.Find<Button>(form, "SaveImage").Enabled);
+                Select(form, 4);
+                Ui.Find<Button>(form, "RotateLeft").PerformClick();
                 Ui.Find<Button>(form, "SaveImage").PerformClick();
                 string file = folder + TestDb.Scalar("SELECT FileName FROM BatchDetails WHERE PageNo = 5");
                 using (Bitmap turned = new Bitmap(new MemoryStream(File.ReadAllBytes(file))))

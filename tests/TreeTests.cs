@@ -73,6 +73,8 @@ namespace Tests
                 Drop(form, Node(form, "Uncategorized").Nodes[0], Node(form, "Letter"));
                 Drop(form, Node(form, "Uncategorized").Nodes[0], Node(form, "Letter").Nodes[0]);
                 Drop(form, Node(form, "Uncategorized").Nodes[0], Node(form, "Form"));
+                Ui.Find<TreeView>(form, "DocTreeView").SelectedNode = Node(form, "Uncategorized").Nodes[0];
+                Assert.Equal(((icPage)Node(form, "Uncategorized").Nodes[0].Tag).GetFileName(), Path.GetFileName(Ui.Get<icImageViewer>(form, "_currentViewer").GetCurrentImage().GetImageFile().Replace('\\', '/')));
                 Assert.True(Ui.Find<Button>(form, "SaveBatch").Enabled);
                 Ui.Find<Button>(form, "SaveBatch").PerformClick();
                 Assert.Equal(2L, Convert.ToInt64(TestDb.Scalar("SELECT COUNT(*) FROM Documents WHERE BatchId = " + _batch)));
@@ -102,6 +104,16 @@ namespace Tests
                 Ui.Find<Button>(form, "SaveBatch").PerformClick();
                 Assert.Equal("1:1:1", Pages("DocumentId = (SELECT ID FROM Documents WHERE Name = 'Form 9')"));
                 Assert.Single(Node(form, "Form (Form 9)").Nodes.Cast<TreeNode>());
+                TestDb.Exec("UPDATE ObjectTypes SET ParentId = 0 WHERE Type = 'D'");
+                bool open = false;
+                Ui.Answering(() => Ui.Find<Button>(form, "AddDoc").PerformClick(), dialog =>
+                {
+                    Ui.Find<Button>(dialog, "DocCreate").PerformClick();
+                    open = dialog.Visible && dialog.DialogResult == DialogResult.None;
+                    Ui.Find<Button>(dialog, "DocCancel").PerformClick();
+                });
+                Assert.True(open);
+                Assert.Equal(1L, Convert.ToInt64(TestDb.Scalar("SELECT COUNT(*) FROM Documents")));
             }
         }
 

@@ -70,6 +70,7 @@ namespace DocScan
         //
         private void CreateBatchIndexer(int selBatchType)
         {
+            for (int i = IndexerPanel.Controls.Count - 1; i >= 0; i--) IndexerPanel.Controls[i].Dispose();
             IndexerPanel.Controls.Clear();
             IndexerPanel.Height = 10;
             IndexerPanel.Width = 385;

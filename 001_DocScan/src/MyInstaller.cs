@@ -19,7 +19,8 @@ namespace DocScan
         //Constructor
         public MyInstaller()
         {
-            System.Diagnostics.Debugger.Break();
+            if (System.Diagnostics.Debugger.IsAttached)
+                System.Diagnostics.Debugger.Break();
             InitializeComponent();            
         }
 
@@ -27,7 +28,8 @@ namespace DocScan
         public override void Install(IDictionary stateSaver)
         {            
             MessageBox.Show("Hi");
-            System.Diagnostics.Debugger.Break();
+            if (System.Diagnostics.Debugger.IsAttached)
+                System.Diagnostics.Debugger.Break();
             base.Install(stateSaver);
 
             //Get the Target Directory Value

@@ -91,6 +91,7 @@ namespace DocScan
             logManager.Info("Create Batch Indexer");
             // Panel and form go back to base size first, so fields from a previously chosen type
             // do not leave extra height.
+            for (int i = IndexerPanel.Controls.Count - 1; i >= 0; i--) IndexerPanel.Controls[i].Dispose();
             IndexerPanel.Controls.Clear();
             IndexerPanel.Height = 10;
             IndexerPanel.Width = 385;

@@ -60,6 +60,12 @@ namespace DocScan
             _strDocType = DocType.Text;
             _strDocName = _strDocName.Replace("[Type Name]", _strDocType);
             int idx = DocType.SelectedIndex;
+            // With no document type to choose, the dialog stays open and only Cancel closes it.
+            if (idx < 0)
+            {
+                DialogResult = DialogResult.None;
+                return;
+            }
             ArrayList arr = (ArrayList)DocType.Tag;
 
             _iDocType = (int)arr[idx];          

@@ -2106,16 +2106,17 @@ namespace DocScan {
     }
 
     /// <summary>
-    /// Marked clean first so that refilling the list does not ask to save the batch being deleted.
+    /// Once confirmed, the batch is marked clean so that refilling the list does not ask to save the
+    /// batch being deleted. No leaves the batch, its tree and its unsaved changes as they are.
     /// </summary>
     private void DeleteBatch() {
       logManager.Info( "Delete Batch" );
       logManager.Debug( "Selected Batch - " + _selectedBatch );
-      _currentBatch.MarkClean();
       if( System.Windows.Forms.MessageBox.Show( "Do you want to delete the selected batch?" , "Are You Sure?" , System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2 ) == System.Windows.Forms.DialogResult.Yes ) {
+        _currentBatch.MarkClean();
         dbManager.DeleteBatch( _selectedBatch , _strBatchRootFolder );
+        FillBatchList( 0 );
       }
-      FillBatchList( 0 );
     }
 
     /// <summary>
@@ -2177,6 +2178,7 @@ namespace DocScan {
             if( !Directory.Exists( strFolder ) )
               Directory.CreateDirectory( strFolder );
             fi.MoveTo( strFileName );
+            strFile = strFileName;
             dbManager.AddNewBatchDetail( _selectedBatch , strFormat , strImgName );
           }
           // Save or Print
@@ -2710,18 +2712,22 @@ namespace DocScan {
 
     /// <summary>
     /// A page's index within its document node is its viewer page index. The document is reloaded
-    /// only when its ID differs from the one the viewer holds.
+    /// when its ID differs from the one the viewer holds, or when the viewer holds another node's
+    /// pages (unsaved documents and Uncategorized all have ID 0). A new selection drops a rotation
+    /// that was not saved.
     /// </summary>
     private void UpdateViewerPages() {
       logManager.Info( "Update View Pages" );
       TreeNode curSelectedNode = DocTreeView.SelectedNode;
       logManager.Debug( "Selected Node - " + curSelectedNode.Text );
       icObject icO = (icObject) curSelectedNode.Tag;
+      _iCurrentRotation = 0;
+      SaveImage.Enabled = false;
       if( icO.GetObjType() == "P" ) {
         int iPageIndex = curSelectedNode.Index;
         icPage pgO = (icPage) icO;
         int nCurDocID = pgO.GetDocID();
-        if( nCurDocID != _currentViewer.GetDocumentID() ) {
+        if( nCurDocID != _currentViewer.GetDocumentID() || PageCombo.Tag != curSelectedNode.Parent ) {
           // ReLoad the entire document
           TreeNode docNode = curSelectedNode.Parent;
           ReloadDocument( docNode );
@@ -3160,10 +3166,11 @@ namespace DocScan {
     /// </summary>
     private void iCaptureTabs_SelectedIndexChanged( object sender , EventArgs e ) {
       int nPage = iCaptureTabs.SelectedIndex;
+      bool bIndexAllowed = true;
       if( nPage == 1 ) {
         // Index tab selected
         _bInIndexMode = true;
-        IndexClicked();
+        bIndexAllowed = IndexClicked();
       } else {
         // Scan tab selected
         _bInIndexMode = false;
@@ -3171,6 +3178,9 @@ namespace DocScan {
       _bAllowCut = false;
       // When switching between modes enable/disable some buttons based on mode
       ReEnableSomeImageButtons( !_bInIndexMode );
+      // Index mode refused (unsaved changes kept, or no documents): back to the Scan tab.
+      if( !bIndexAllowed )
+        iCaptureTabs.SelectedIndex = 0;
     }
 
     /// <summary>
@@ -3180,8 +3190,10 @@ namespace DocScan {
     private bool ValidateBatch() {
       logManager.Info( "Validate Batch" );
       if( _userType.Equals( "Scanner" ) ) {
-        TreeNode batchNode = DocTreeView.Nodes[ 0 ].Nodes[ 0 ];
-        if( batchNode == null || batchNode.Nodes.Count == 0 ) {
+        // Pages hang under the batch's document nodes (Uncategorized last), so any node below
+        // those is a page.
+        TreeNode batchNode = DocTreeView.Nodes.Count > 0 ? DocTreeView.Nodes[ 0 ] : null;
+        if( batchNode == null || batchNode.GetNodeCount( true ) == batchNode.Nodes.Count ) {
           MessageBox.Show( "There are no pages added to this batch!" );
           return false;
         }

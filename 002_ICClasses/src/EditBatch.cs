@@ -82,6 +82,7 @@ namespace ICClasses
         {
             // Clears controls and resets sizes first, so a previous type's fields and height don't
             // carry over.
+            for (int i = this.IndexerPanel.Controls.Count - 1; i >= 0; i--) this.IndexerPanel.Controls[i].Dispose();
             this.IndexerPanel.Controls.Clear();
             this.IndexerPanel.Height = 10;
             this.IndexerPanel.Width = 385;
