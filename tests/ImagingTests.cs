@@ -251,7 +251,7 @@ namespace Tests
                 typeof(VictorView).GetMethod("CalculateImageRect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, args);
                 return new[] { (int)args[5], (int)args[6] };
             };
-            Assert.Equal(new[] { 500 - SystemInformation.VerticalScrollBarWidth - 9, 1000 }, rect(-1));
+            Assert.Equal(new[] { 500 - SystemInformation.VerticalScrollBarWidth - 9, 2 * (500 - SystemInformation.VerticalScrollBarWidth - 9) }, rect(-1));
             Assert.Equal(new[] { 200, 400 }, rect(-2));
             Assert.Equal(new[] { 200, 400 }, rect(-3));
             Assert.Equal(new[] { 500, 1000 }, rect(50));
@@ -272,6 +272,56 @@ namespace Tests
                 Assert.Equal(new Size(81, 101), cut.Size);
             string missing = folder + "none.png";
             Assert.Equal(-1, new VictorView().CropImageFile("PNG", ref missing, 0, 500, 500, 50, 0, new Point(10, 10), new Point(50, 60), folder, ref crop, ref area));
+        }
+
+        [Fact]
+        public void AFailedLoadAfterAGoodOneShowsNothing()
+        {
+            TestDb.Reset();
+            string folder = Images.Folder();
+            string good = Images.Save(folder + "p.png", Images.Page(200, 300), ImageFormat.Png);
+            string bad = folder + "bad.png";
+            File.WriteAllText(bad, "not an image");
+            VictorView view = new VictorView();
+            PictureBox box = new PictureBox();
+            Assert.Equal(0, view.ViewImageFile(box, "PNG", ref good, 0, 100, 100, -3, 0, false));
+            int shown = 0;
+            Ui.Answering(() => shown = view.ViewImageFile(box, "PNG", ref bad, 0, 100, 100, -3, 0, false), Ui.Reply(DialogResult.OK));
+            Assert.Equal(-1, shown);
+        }
+
+        [Fact]
+        public void AViewerWithoutPageControlsShowsAPageSkipsAZoneOffItsPagesAndResets()
+        {
+            TestDb.Reset();
+            string file = Images.Save(Images.Folder() + "p.png", Images.Page(200, 300), ImageFormat.Png);
+            PictureBox box = new PictureBox();
+            icImageViewer viewer = new icImageViewer(box, new Panel(), new TrackBar(), new Label(), new Button(), new Button(), new Button(), new Button());
+            viewer.AddSingleImage(file, "PNG");
+            Assert.True(viewer.ViewPage(0, -1, 0));
+            viewer.DrawZone(new icZone(10, 10, 50, 50) { _PageNo = 3 }, false);
+            Assert.NotNull(box.Image);
+            viewer.Reset();
+            Assert.Null(box.Image);
+        }
+
+        private class Stamper : VictorView
+        {
+            public void Stamp(string file, string format, string target) { AddStampToFiles(file, format, target); }
+        }
+
+        [Fact]
+        public void AStampIsDrawnIntoTheSavedCopy()
+        {
+            TestDb.Reset();
+            string folder = Images.Folder();
+            string file = Images.Save(folder + "p.png", Images.Page(100, 100), ImageFormat.Png);
+            new Stamper().Stamp(file, "PNG", folder + "stamped.png");
+            using (Bitmap stamped = new Bitmap(new MemoryStream(File.ReadAllBytes(folder + "stamped.png"))))
+            {
+                Assert.True(Images.IsDark(stamped, 50, 50));
+                Assert.False(Images.IsDark(stamped, 90, 90));
+            }
         }
     }
 }

@@ -41,7 +41,7 @@ namespace Tests
             foreach (string table in new[] { "BATCHTABLE_" + _mail + " (BatchID INT)", "DOCTABLE_" + _letter + " (DocID INT)", "DOCTABLE_" + _form + " (DocID INT)" })
                 TestDb.Exec("CREATE TABLE " + table);
             TestDb.Exec("INSERT INTO ObjectIdentifications (Type, Method, Value, BatchTypeId) VALUES ('B', 'Barcode', 'MAILBATCH', " + _mail + ")");
-            TestDb.Exec("INSERT INTO ObjectIdentifications (Type, Method, Value, DocTypeId, Discard, ParentObject) VALUES ('D', 'Barcode', 'LETTER', " + _letter + ", 1, " + _mail + ")");
+            TestDb.Exec("INSERT INTO ObjectIdentifications (Type, Method, Value, DocTypeId, Discard, ParentObject) VALUES ('D', 'Barcode', 'Letter', " + _letter + ", 1, " + _mail + ")");
             TestDb.Exec("INSERT INTO ObjectIdentifications (Type, Method, Value, DocTypeId, ParentObject) VALUES ('D', 'Position', '4', " + _form + ", " + _mail + ")");
             int batch = TestDb.Exec("INSERT INTO Batches (Name, BatchTypeId, Status, CreatedOn) VALUES ('B1', 0, 'A', NOW())");
             string source = Images.Folder();

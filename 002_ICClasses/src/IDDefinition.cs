@@ -182,13 +182,12 @@ namespace ICClasses
                 string barcodeText = barcode.Value;
                 logManager.Debug("Barcode - " + barcodeText);
 
-                // Only the barcode text is upper-cased, so a stored value with lower-case letters
-                // can never match.
+                // Barcode text and value are both upper-cased, so case does not matter.
                 barcodeText = barcodeText.ToUpper();
 
-                // A substring match: value "INV" matches barcode "XINV123"; an empty value matches
+                // A substring match: value "inv" matches barcode "XINV123"; an empty value matches
                 // any barcode.
-                int rez = barcodeText.IndexOf(_idValue);
+                int rez = barcodeText.IndexOf(_idValue.ToUpper());
                 if (rez >= 0)
                 {
                     int retType = _idObjectType;

@@ -284,6 +284,8 @@ namespace ICClasses
 					iresult = vicwin.savetifpage (ref strFilePath, ref resimg, itype, 0);
 					break;
 			}
+			// Free the scanned image, whether or not it is kept
+			vicwin.freeimage (ref resimg);	//(ref imgdes myimage)
 
 			// check BP option
 			// truncate smaller images than the BP threshold
@@ -309,8 +311,6 @@ namespace ICClasses
 			// then do the page number, the latest image and the database change.
 			if (iresult == 0) {
 				this._icurPageNo++;
-				// Free the scanned image
-				vicwin.freeimage (ref resimg);	//(ref imgdes myimage)
 
 				this._strLatestImage = strFilePath;
 

@@ -76,6 +76,7 @@ namespace ICClasses
             logManager.Info("Load Tiff Page");
             logManager.Debug("File - " + imagefile);
             logManager.Debug("Page - " + pageno);
+            _imageloaded = false;
             _imagefilename = String.Copy(imagefile);
             int rcode;
             int res = 2;
@@ -102,6 +103,7 @@ namespace ICClasses
                     }
                     else
                     {
+                        vicwin.freeimage(ref _imagedesc);
                         MessageBox.Show("Load Tiff Page Failed" + _imagefilename + " Rcode: " + rcode);
                     }
                 }
@@ -120,6 +122,7 @@ namespace ICClasses
         {
             logManager.Info("Load Jpeg File");
             logManager.Debug("File - " + imagefile);
+            _imageloaded = false;
             _imagefilename = String.Copy(imagefile);
             int rcode;
             var datarec = new JpegDataEx();
@@ -141,6 +144,7 @@ namespace ICClasses
                     }
                     else
                     {
+                        vicwin.freeimage(ref _imagedesc);
                         MessageBox.Show("Load JPG Failed" + _imagefilename + " Rcode: " + rcode);
                     }
                 }
@@ -159,6 +163,7 @@ namespace ICClasses
         {
             logManager.Info("Load BMP File");
             logManager.Debug("File - " + imagefile);
+            _imageloaded = false;
             _imagefilename = String.Copy(imagefile);
             int rcode;
             var datarec = new BITMAPINFOHEADER();
@@ -181,6 +186,7 @@ namespace ICClasses
                     }
                     else
                     {
+                        vicwin.freeimage(ref _imagedesc);
                         MessageBox.Show("Load BMP Failed" + _imagefilename + " Rcode: " + rcode);
                     }
                 }
@@ -199,6 +205,7 @@ namespace ICClasses
         {
             logManager.Info("Load Tiff File");
             logManager.Debug("File - " + imagefile);
+            _imageloaded = false;
             _imagefilename = String.Copy(imagefile);
             int rcode;
             int res = 2;
@@ -225,6 +232,7 @@ namespace ICClasses
                     }
                     else
                     {
+                        vicwin.freeimage(ref _imagedesc);
                         MessageBox.Show("Load PNG Failed" + _imagefilename + " Rcode: " + rcode);
                     }
                 }
@@ -352,10 +360,10 @@ namespace ICClasses
                 if (newheight > bheight)
                 {
                     // When the fitted height exceeds the box, width is reduced by the vertical
-                    // scroll bar width plus 9 pixels.
+                    // scroll bar width plus 9 pixels, and the height follows the reduced width.
                     newwidth = bwidth - SystemInformation.VerticalScrollBarWidth - 9;
                     if (imgar > 0)
-                        newheight = (int) (bwidth/imgar) ;
+                        newheight = (int) (newwidth/imgar) ;
                 }
             }
             else if (zoompct == -2)
@@ -367,7 +375,7 @@ namespace ICClasses
                 {
                     newheight = bheight - SystemInformation.HorizontalScrollBarHeight - 9;
                     if (imgar > 0)
-                        newwidth = (int) (bheight*imgar) ;
+                        newwidth = (int) (newheight*imgar) ;
                 }
             }
             else if (zoompct == -3)
@@ -386,7 +394,7 @@ namespace ICClasses
                     {
                         newwidth = bwidth - SystemInformation.VerticalScrollBarWidth - 9;
                         if (imgar > 0)
-                            newheight = (int) (bwidth/imgar) ;
+                            newheight = (int) (newwidth/imgar) ;
                     }
                 }
                 else
@@ -398,7 +406,7 @@ namespace ICClasses
                     {
                         newheight = bheight - SystemInformation.HorizontalScrollBarHeight - 9;
                         if (imgar > 0)
-                            newwidth = (int) (bheight*imgar);
+                            newwidth = (int) (newheight*imgar);
                     }
                 }
             }
@@ -513,31 +521,40 @@ namespace ICClasses
             // Compression code 1 is used for 8-bit and 24-bit images, and 4 for every other depth.
             if (_bitcount == 8 || _bitcount == 24)
                 comp = 1;
-            // The source file is deleted before writing, so the save overwrites it in place. For
-            // TIF only page 0 was loaded, so any other pages are not written back.
-            if (fil.Exists)
-            {
-                fil.Delete();
-            }
+            // The page is written beside the source file, which is replaced only once the write has
+            // succeeded, so a failed save leaves the source as it was. For TIF only page 0 was
+            // loaded, so any other pages are not written back.
+            string strSaved = imagefile + ".new";
+            int rcode = -1;
             switch (strFormat)
             {
                 case "TIF":
                     vicwin.tiffsetxyresolution(_ixRes, _iyRes, 2);
-                    vicwin.savetifpage(ref imagefile, ref _imagedesc, comp, 0);
+                    rcode = vicwin.savetifpage(ref strSaved, ref _imagedesc, comp, 0);
                     break;
                 case "JPG":
                     vicwin.jpegsetxyresolution(_ixRes, _iyRes, 2);
-                    vicwin.savejpg(ref imagefile, ref _imagedesc, 100);
+                    rcode = vicwin.savejpg(ref strSaved, ref _imagedesc, 100);
                     break;
                 case "BMP":
-                    vicwin.savebmp(ref imagefile, ref _imagedesc, 0);
+                    rcode = vicwin.savebmp(ref strSaved, ref _imagedesc, 0);
                     break;
                 case "PNG":
                     vicwin.pngsetxyresolution(_ixRes, _iyRes, 2);
-                    vicwin.savepng(ref imagefile, ref _imagedesc, 0);
+                    rcode = vicwin.savepng(ref strSaved, ref _imagedesc, 0);
                     break;
             }
             vicwin.freeimage(ref _imagedesc);
+            if (rcode != 0)
+            {
+                File.Delete(strSaved);
+                return;
+            }
+            if (fil.Exists)
+            {
+                fil.Delete();
+            }
+            File.Move(strSaved, imagefile);
         }
 
         public void CopyImageFile(string strFormat, ref string imagefile, int pageNo, ref string strDestFile)
@@ -870,7 +887,7 @@ namespace ICClasses
             tick_left -= width/20;
             tick_right += width/10;
             tick_bottom = bottom - height/5;
-            tick_top = tick_bottom + height/20;
+            tick_top = tick_bottom - height/20;
             curImage.stx = tick_left;
             curImage.endx = tick_right;
             curImage.sty = tick_top;
@@ -904,6 +921,7 @@ namespace ICClasses
             {
                 return;
             }
+            AddStamp(ref _imagedesc);
             switch (strFormat)
             {
                 case "JPG":

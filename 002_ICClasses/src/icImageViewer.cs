@@ -369,7 +369,8 @@ namespace ICClasses
 			EnableNavigationButtons();
 
 			//Update the Page Combo Box to the Current Page Index
-			_PageCombo.SelectedIndex = iPagePos;
+			if(_PageCombo != null)
+				_PageCombo.SelectedIndex = iPagePos;
 
 			//Keep a copy of the 'Base Image'
 			_baseImage = new Bitmap(_PictureBox.Image);
@@ -453,15 +454,19 @@ namespace ICClasses
             //Check to see if the zone that was passed is
             //for a different page. If so, change the displayed
             //image to that page.
-            int pgCurSel = _PageCombo.SelectedIndex;
+            int pgCurSel = _PageCombo != null ? _PageCombo.SelectedIndex : _iCurPage;
             int pgZone   = imzone._PageNo;
+
+            // A zone on a page this document does not have is not drawn.
+            if(pgZone >= _mImageList.Count)
+                return;
 
             if(pgCurSel != pgZone)
             {
                 // Shows the zone's page with the same zoom and rotation, which also rebuilds
                 // _baseImage.
                 ViewPage(pgZone, _curZoomPct, _curRotation);
-                if(pgZone < _PageCombo.Items.Count)
+                if(_PageCombo != null && pgZone < _PageCombo.Items.Count)
                     _PageCombo.SelectedIndex = pgZone;
             }
 
@@ -498,6 +503,8 @@ namespace ICClasses
             _PictureBox.Image.Dispose();
             _PictureBox.Image = baseImage;
             graph.Dispose();
+            penzone.Dispose();
+            brush.Dispose();
 
             //Scroll to the appropriate place
             _PicturePanel.AutoScrollPosition = new Point(topLeft.X, topLeft.Y);
@@ -549,8 +556,11 @@ namespace ICClasses
 			}
 
 			_mImageList.Clear();
+			if(_PictureBox.Image != null)
+				_PictureBox.Image.Dispose();
 			_PictureBox.Image = null;
-			_PageCombo.Items.Clear();
+			if(_PageCombo != null)
+				_PageCombo.Items.Clear();
 			_iDocumentID      = -1;
 			// Zoom and rotation are kept, so the next ViewPage can reuse them through -4 and -1.
 			_iCurPage         = 0;

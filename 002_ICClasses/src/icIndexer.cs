@@ -678,7 +678,7 @@ namespace ICClasses
                 case "BOOLEAN":
                     if( strCompOp == "LIKE")
                         strCompOp = "=";
-                    strQValue = strCompOp + " " + ICUtil.BooleanToString(ICUtil.StringToBoolean(strValue)) + " ";
+                    strQValue = strCompOp + " " + ICUtil.BooleanToString(ICUtil.StringToBoolean(strActualValue)) + " ";
                     break;
                 default:
                     if( strCompOp == "LIKE" && firstChar != '%' && lastChar != '%')
