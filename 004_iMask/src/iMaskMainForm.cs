@@ -209,9 +209,10 @@ namespace iMask
                 DrawReversibleRectangle(ptOriginal, ptLast, false);
             }
 
-            // This runs after a plain click with no drag too, and BottomRight is then (-1,-1). The
+            // A plain click with no drag leaves BottomRight at (-1,-1) and crops nothing. The
             // points are then reset to the -1 sentinel for the next drag.
-            DisplayCroppedImage(ptOriginal, ptLast);
+            if (ptLast.X != -1)
+                DisplayCroppedImage(ptOriginal, ptLast);
             ptLast.X = -1;
             ptLast.Y = -1;
             ptOriginal.X = -1;
@@ -407,11 +408,13 @@ namespace iMask
         {
             int ret;
             string strCaption;
-            // Clear the state from any earlier page first. If loading fails, DrawZone then finds a
-            // null _baseImage and an empty _loadedImageRect and draws nothing.
+            // Clear the state from any earlier page first, freeing its bitmaps. If loading fails,
+            // DrawZone then finds a null _baseImage and an empty _loadedImageRect and draws nothing.
+            if (_baseImage != null) _baseImage.Dispose();
             _baseImage = null;
             _loadedImageRect.Height = 0;
             _loadedImageRect.Width = 0;
+            if (ImagePB.Image != null) ImagePB.Image.Dispose();
             ImagePB.Image = null;
 
             if (imagefile.Length <= 0)
@@ -463,7 +466,7 @@ namespace iMask
         {
             // Zones can only be added while a property node is selected. Each property holds at
             // most one zone, and that limit is enforced by its child count.
-            if (DocumentTree.SelectedNode.Level == 1)
+            if (DocumentTree.SelectedNode != null && DocumentTree.SelectedNode.Level == 1)
             {
                 if (_selectedTreeNode.Nodes.Count < 1)
                 {
@@ -815,6 +818,8 @@ namespace iMask
             ImagePB.Image = bmpDisplay;
 
             g.Dispose();
+            p.Dispose();
+            sb.Dispose();
             // Scroll so that the zone's top-left corner is in view.
             PicturePanel.AutoScrollPosition = new Point(pt1.X, pt1.Y);
 
