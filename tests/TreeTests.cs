@@ -105,14 +105,7 @@ namespace Tests
                 Assert.Equal("1:1:1", Pages("DocumentId = (SELECT ID FROM Documents WHERE Name = 'Form 9')"));
                 Assert.Single(Node(form, "Form (Form 9)").Nodes.Cast<TreeNode>());
                 TestDb.Exec("UPDATE ObjectTypes SET ParentId = 0 WHERE Type = 'D'");
-                bool open = false;
-                Ui.Answering(() => Ui.Find<Button>(form, "AddDoc").PerformClick(), dialog =>
-                {
-                    Ui.Find<Button>(dialog, "DocCreate").PerformClick();
-                    open = dialog.Visible && dialog.DialogResult == DialogResult.None;
-                    Ui.Find<Button>(dialog, "DocCancel").PerformClick();
-                });
-                Assert.True(open);
+                Ui.Answering(() => Ui.Find<Button>(form, "AddDoc").PerformClick(), Ui.Click("DocCreate"));
                 Assert.Equal(1L, Convert.ToInt64(TestDb.Scalar("SELECT COUNT(*) FROM Documents")));
             }
         }

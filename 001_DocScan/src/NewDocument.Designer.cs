@@ -60,10 +60,10 @@ namespace DocScan
             _strDocType = DocType.Text;
             _strDocName = _strDocName.Replace("[Type Name]", _strDocType);
             int idx = DocType.SelectedIndex;
-            // With no document type to choose, the dialog stays open and only Cancel closes it.
+            // With no document type to choose, nothing can be created: the dialog ends as cancelled.
             if (idx < 0)
             {
-                DialogResult = DialogResult.None;
+                DialogResult = DialogResult.Cancel;
                 return;
             }
             ArrayList arr = (ArrayList)DocType.Tag;
