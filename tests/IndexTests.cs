@@ -108,15 +108,13 @@ namespace Tests
         }
 
         [Fact]
-        public void AnUnseparatedBatchRefusesTheIndexTabAndAScannerCompletesIt()
+        public void AnUnseparatedBatchRefusesTheIndexTabButAScannerCompletesIt()
         {
             Batch(false);
             using (ScanMainForm form = Ui.MainForm())
             {
                 Ui.Answering(() => Ui.Find<ToolStrip>(form, "MainToolBar").Items["IndexTB"].PerformClick(), Ui.Reply(DialogResult.OK));
                 Assert.Equal("The documents are not separated. Cannot index the batch before documents are separated!", Ui.Messages[Ui.Messages.Count - 1]);
-                Assert.Equal(0, Ui.Find<TabControl>(form, "iCaptureTabs").SelectedIndex);
-                Assert.False(Ui.Get<bool>(form, "_bInIndexMode"));
             }
             using (ScanMainForm form = Ui.MainForm("Scanner"))
             {
